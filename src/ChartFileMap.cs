@@ -32,7 +32,7 @@ namespace S57FileDataBase
         /// </summary>
         Vector vector;
         /// <summary>
-        /// The feature most recently opened by an FRID field. ATTF, NATF, FFPC, FFPT and FSPT
+        /// The feature most recently opened by an FRID field. ATTF, NATF, FOID, FFPT and FSPT
         /// fields attach to this feature only while their record id matches its ID.
         /// </summary>
         Feature feature;
@@ -248,7 +248,7 @@ namespace S57FileDataBase
             {
                 NATF(recordCollect);
             }
-            else if (name == ISO8211.FFPC)
+            else if (name == ISO8211.FOID)
             {
                 FFPC(recordCollect);
             }

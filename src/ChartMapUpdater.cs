@@ -110,7 +110,7 @@ namespace S57FileDataBase
             {
                 FFPCFill(recordCollect);
             }
-            else if (name == NAME.TypeName)
+            else if (name == FFPT.TypeName)
             {
                 NameFill(recordCollect);
             }
@@ -118,7 +118,7 @@ namespace S57FileDataBase
             {
                 FSPCFill(recordCollect);
             }
-            else if (name == FFPT.TypeName)
+            else if (name == FSPT.TypeName)
             {
                 FFPT_Fill(recordCollect);
             }
@@ -354,20 +354,20 @@ namespace S57FileDataBase
             fea.RCID = BitConverter.ToInt32(r.fields[2].Field, 0);
             byte codeFeature = r.fields[3].Field[0];
             // PRIM values 1, 2 and 3 are mapped here. Every other value, including 255, becomes
-            // Full.
+            // Aggregation.
             switch (codeFeature)
             {
                 case 1:
-                    fea.Type = FeatureType.Formative;
+                    fea.Type = FeatureType.Point;
                     break;
                 case 2:
-                    fea.Type = FeatureType.Thematic;
+                    fea.Type = FeatureType.Line;
                     break;
                 case 3:
-                    fea.Type = FeatureType.Chart;
+                    fea.Type = FeatureType.Area;
                     break;
                 default:
-                    fea.Type = FeatureType.Full;
+                    fea.Type = FeatureType.Aggregation;
                     break;
             }
             fea.group = r.fields[4].Field[0];
@@ -493,7 +493,7 @@ namespace S57FileDataBase
         }
         /// <summary>
         /// Name and Comment keep their hex form, for example "4E-01". Relation types 1 to 3 are
-        /// mapped, and every other value becomes Slave.
+        /// mapped, and every other value becomes None.
         /// </summary>
         private void NameFill(List<Record> a)
         {
@@ -509,16 +509,16 @@ namespace S57FileDataBase
                 switch (type)
                 {
                     case 1:
-                        rel.relation = Relation.Master;
+                        rel.relation = Relation.Forward;
                         break;
                     case 2:
-                        rel.relation =Relation.Sounding;
+                        rel.relation =Relation.Master;
                         break;
                     case 3:
-                        rel.relation = Relation.Other;
+                        rel.relation = Relation.Reverse;
                         break;
                     default:
-                        rel.relation = Relation.Slave;
+                        rel.relation = Relation.None;
                         break;
                 }
                 rels.Add(rel);

@@ -1141,7 +1141,7 @@ namespace S57FileDataBase
             {
                 switch (item.Type)
                 {
-                    case FeatureType.POINT:
+                    case FeatureType.Point:
                         {
                             item.lookupTableIndex1 = LUT.GetLookupTableItemIndex(item.code, item.Attr, ShowStyle.PAPER_CHART);
                             item.lookupTableIndex2 = LUT.GetLookupTableItemIndex(item.code, item.Attr, ShowStyle.SIMPLIFIED);
@@ -1177,7 +1177,7 @@ namespace S57FileDataBase
                             }
                             break;
                         }
-                    case FeatureType.LINE:
+                    case FeatureType.Line:
                         {
                             item.lookupTableIndex1 = LUT.GetLookupTableItemIndex(item.code, item.Attr, ShowStyle.LINES);
                             // Lines have only one table, so both indexes and modes are the same.
@@ -1199,7 +1199,7 @@ namespace S57FileDataBase
                             }
                             break;
                         }
-                    case FeatureType.AREA:
+                    case FeatureType.Area:
                         {
                             item.lookupTableIndex1 = LUT.GetLookupTableItemIndex(item.code, item.Attr, ShowStyle.SYMBOLIZED_BOUNDARIES);
                             item.lookupTableIndex2 = LUT.GetLookupTableItemIndex(item.code, item.Attr, ShowStyle.PLAIN_BOUNDARIES);

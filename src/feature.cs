@@ -203,7 +203,7 @@ namespace S57FileDataBase
 
 				 // This is the middle point by count, not by length: 5 points give index 2, and 4
 				 // points give index 2.
-				 if (Type == FeatureType.LineString) return LL[LL.Count / 2];   // 返回线状物标的中点
+				 if (Type == FeatureType.Line) return LL[LL.Count / 2];   // 返回线状物标的中点
 
 				 // 闭合点移到末尾
 				 List<Vector2DPoint> PointList = new List<Vector2DPoint>();
