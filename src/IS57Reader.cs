@@ -712,29 +712,29 @@ namespace S57FileDataBase
                     break;
 
                 case 2:
-                    // Removal passes Index straight through as the start. A count that runs past
-                    // the end is cut down to the items that remain. For example, Index 3 and
-                    // Number 5 on 6 items removes items 3 to 5.
-                    if (PC.Index + PC.Number <= list.Count)
+                    // Removal also treats Index as 1-based. A count that runs past the end is cut
+                    // down to the items that remain. For example, Index 3 and Number 5 on 6 items
+                    // removes items 2 to 5.
+                    if (PC.Index - 1 + PC.Number <= list.Count)
                     {
-                        list.RemoveRange(PC.Index, PC.Number);
+                        list.RemoveRange(PC.Index - 1, PC.Number);
                     }
                     else
                     {
-                        list.RemoveRange(PC.Index, list.Count - PC.Index);
+                        list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                     }
                     break;
 
                 case 3:
                     if (sourceArray == null)
                     {
-                        if (PC.Index + PC.Number <= list.Count)
+                        if (PC.Index - 1 + PC.Number <= list.Count)
                         {
-                            list.RemoveRange(PC.Index, PC.Number);
+                            list.RemoveRange(PC.Index - 1, PC.Number);
                         }
                         else
                         {
-                            list.RemoveRange(PC.Index, list.Count - PC.Index);
+                            list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                         }
                     }
                     else
@@ -790,26 +790,26 @@ namespace S57FileDataBase
                     break;
 
                 case 2:
-                    if (PC.Index + PC.Number <= list.Count)
+                    if (PC.Index - 1 + PC.Number <= list.Count)
                     {
-                        list.RemoveRange(PC.Index, PC.Number);
+                        list.RemoveRange(PC.Index - 1, PC.Number);
                     }
                     else
                     {
-                        list.RemoveRange(PC.Index, list.Count - PC.Index);
+                        list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                     }
                     break;
 
                 case 3:
                     if (sourceArray == null)
                     {
-                        if (PC.Index + PC.Number <= list.Count)
+                        if (PC.Index - 1 + PC.Number <= list.Count)
                         {
-                            list.RemoveRange(PC.Index, PC.Number);
+                            list.RemoveRange(PC.Index - 1, PC.Number);
                         }
                         else
                         {
-                            list.RemoveRange(PC.Index, list.Count - PC.Index);
+                            list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                         }
                     }
                     else
@@ -861,26 +861,26 @@ namespace S57FileDataBase
                     break;
 
                 case 2:
-                    if (PC.Index + PC.Number <= list.Count)
+                    if (PC.Index - 1 + PC.Number <= list.Count)
                     {
-                        list.RemoveRange(PC.Index, PC.Number);
+                        list.RemoveRange(PC.Index - 1, PC.Number);
                     }
                     else
                     {
-                        list.RemoveRange(PC.Index, list.Count - PC.Index);
+                        list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                     }
                     break;
 
                 case 3:
                     if (sourceArray == null)
                     {
-                        if (PC.Index + PC.Number <= list.Count)
+                        if (PC.Index - 1 + PC.Number <= list.Count)
                         {
-                            list.RemoveRange(PC.Index, PC.Number);
+                            list.RemoveRange(PC.Index - 1, PC.Number);
                         }
                         else
                         {
-                            list.RemoveRange(PC.Index, list.Count - PC.Index);
+                            list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                         }
                     }
                     else
@@ -932,26 +932,26 @@ namespace S57FileDataBase
                     break;
 
                 case 2:
-                    if (PC.Index + PC.Number <= list.Count)
+                    if (PC.Index - 1 + PC.Number <= list.Count)
                     {
-                        list.RemoveRange(PC.Index, PC.Number);
+                        list.RemoveRange(PC.Index - 1, PC.Number);
                     }
                     else
                     {
-                        list.RemoveRange(PC.Index, list.Count - PC.Index);
+                        list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                     }
                     break;
 
                 case 3:
                     if (sourceArray == null)
                     {
-                        if (PC.Index + PC.Number <= list.Count)
+                        if (PC.Index - 1 + PC.Number <= list.Count)
                         {
-                            list.RemoveRange(PC.Index, PC.Number);
+                            list.RemoveRange(PC.Index - 1, PC.Number);
                         }
                         else
                         {
-                            list.RemoveRange(PC.Index, list.Count - PC.Index);
+                            list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                         }
                     }
                     else
@@ -1003,26 +1003,26 @@ namespace S57FileDataBase
                     break;
 
                 case 2:
-                    if (PC.Index + PC.Number <= list.Count)
+                    if (PC.Index - 1 + PC.Number <= list.Count)
                     {
-                        list.RemoveRange(PC.Index, PC.Number);
+                        list.RemoveRange(PC.Index - 1, PC.Number);
                     }
                     else
                     {
-                        list.RemoveRange(PC.Index, list.Count - PC.Index);
+                        list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                     }
                     break;
 
                 case 3:
                     if (sourceArray == null)
                     {
-                        if (PC.Index + PC.Number <= list.Count)
+                        if (PC.Index - 1 + PC.Number <= list.Count)
                         {
-                            list.RemoveRange(PC.Index, PC.Number);
+                            list.RemoveRange(PC.Index - 1, PC.Number);
                         }
                         else
                         {
-                            list.RemoveRange(PC.Index, list.Count - PC.Index);
+                            list.RemoveRange(PC.Index - 1, list.Count - PC.Index + 1);
                         }
                     }
                     else
