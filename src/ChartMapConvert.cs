@@ -67,8 +67,41 @@ namespace S57FileDataBase
 			return this.ConvertToWGS84(ref map, a, f1, par);
 		}
 
+        /// <summary>
+        /// Creates the file, and its folder where it is missing, and writes the SENC bytes into it.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ConvertToSENC(ChartFileMap src_map, string dst_filepath,string hw_id)
+        {
+            try
+            {
+                DirectoryInfo dirInfo = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(dst_filepath)));
+                if (!dirInfo.Exists)
+                    Directory.CreateDirectory(dirInfo.FullName);
+
+                //写出文件
+                using (FileStream sencFS = new FileStream(dst_filepath, FileMode.Create))
+                {
+                    return WriteSENC(src_map, sencFS, hw_id);
+                }
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Writes the same SENC bytes into the stream, with an empty hardware id.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ConverToSENC(ChartFileMap src_map, Stream dst_stream)
+        {
+            return WriteSENC(src_map, dst_stream, "");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool WriteSENC(ChartFileMap src_map, Stream sencFS, string hw_id)
         {
             bool result;
             try
@@ -289,11 +322,11 @@ namespace S57FileDataBase
                     feature_offset += 2 + 12;
 
                     feature_data.AddRange(BitConverter.GetBytes((short)8));
-                    // The name is read as a hex string with its spaces removed, and every two hex
-                    // digits become one byte. For example, "0A 1B" becomes 0x0A, 0x1B. An odd
-                    // trailing digit is dropped. The fixed 8 in the prefix and the offset assumes
-                    // 16 hex digits.
-                    String name = iFeature.Name.Replace(" ", "");
+                    // The name is read as a hex string with its '-' separators removed, and every
+                    // two hex digits become one byte. For example, "0A-1B" becomes 0x0A, 0x1B. An
+                    // odd trailing digit is dropped. The fixed 8 in the prefix and the offset
+                    // assumes 16 hex digits.
+                    String name = iFeature.Name.Replace("-", "");
                     byte[] name_chs = new byte[name.Length / 2];
                     for (int i = 0; i < name_chs.Length; i++)
                     {
@@ -406,19 +439,12 @@ namespace S57FileDataBase
                     dsidBytes[2 + i] = result02[i];
                 }
 
-                DirectoryInfo dirInfo = new DirectoryInfo(Path.GetDirectoryName(dst_filepath));
-                if (!dirInfo.Exists)
-                    Directory.CreateDirectory(dirInfo.FullName);
-
-                //写出文件
-                FileStream sencFS = new FileStream(dst_filepath, FileMode.Create);
                 byte[] dsidBytesArry = dsidBytes.ToArray();
                 sencFS.Write(dsidBytesArry, 0, dsidBytesArry.Length);
                 // The CRC is computed over the whole buffer written above and appended as the last
                 // 4 bytes of the file.
                 int PARTION_CRC = S63Lib.CRC_32.GetCRC32(dsidBytesArry);
                 sencFS.Write(BitConverter.GetBytes(PARTION_CRC), 0, 4);
-                sencFS.Close();
                 result = true;
             }
             catch
@@ -426,12 +452,6 @@ namespace S57FileDataBase
                 result = false;
             }
             return result;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool ConverToSENC(ChartFileMap src_map, Stream dst_stream)
-        {
-            return false;
         }
 
 
