@@ -1,5 +1,6 @@
 // Stand-in for the maker's S-52 presentation library (Library), which can't be had: the lookup
 // table that the library's caller hands in, and its matching of a feature to an entry.
+using System;
 using System.Collections.Generic;
 using Collector;
 
@@ -49,7 +50,7 @@ namespace Library
                 bool holds = true;
                 foreach (FeatureAttribute c in conditions)
                 {
-                    holds &= attr != null && System.Array.Exists(attr, a => a.Code == c.Code
+                    holds &= attr != null && Array.Exists(attr, a => a.Code == c.Code
                         && (string.IsNullOrEmpty(c.Value) || a.Value == c.Value));
                 }
                 if (holds)

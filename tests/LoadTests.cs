@@ -5,11 +5,6 @@ using Xunit;
 
 public class LoadTests
 {
-    static double[][] Points(Vector v)
-    {
-        return v.SG2DData.Select(p => new[] { p.B, p.L }).ToArray();
-    }
-
     [Fact]
     public void LoadGivesTheVectorsAndFeaturesOfTheBaseCell()
     {
@@ -18,20 +13,20 @@ public class LoadTests
         ChartFileMap map = reader.GetFileData(new Library.LookupTable());
 
         Assert.Equal(new[] { 1, 2, 3 }, map.ConnectedVector.Select(v => v.RCID));
-        Assert.Equal(new[] { new[] { 31.0, 121.0 } }, Points(map.ConnectedVector[0]));
-        Assert.Equal(new[] { new[] { 31.0, 121.2 } }, Points(map.ConnectedVector[1]));
-        Assert.Equal(new[] { new[] { 31.1, 121.1 } }, Points(map.ConnectedVector[2]));
+        Assert.Equal(new[] { new[] { 31.0, 121.0 } }, Samples.Points(map.ConnectedVector[0]));
+        Assert.Equal(new[] { new[] { 31.0, 121.2 } }, Samples.Points(map.ConnectedVector[1]));
+        Assert.Equal(new[] { new[] { 31.1, 121.1 } }, Samples.Points(map.ConnectedVector[2]));
 
         Assert.Equal(new[] { 1, 2 }, map.IsolatedVector.Select(v => v.RCID));
-        Assert.Equal(new[] { new[] { 31.2, 121.5 } }, Points(map.IsolatedVector[0]));
+        Assert.Equal(new[] { new[] { 31.2, 121.5 } }, Samples.Points(map.IsolatedVector[0]));
         Assert.Equal(new[] { 31.10, 31.11, 31.12 }, map.IsolatedVector[1].SG3DData.Select(p => p.B));
         Assert.Equal(new[] { 121.30, 121.31, 121.32 }, map.IsolatedVector[1].SG3DData.Select(p => p.L));
         Assert.Equal(new[] { 12.5f, 7.3f, 3.1f }, map.IsolatedVector[1].SG3DData.Select(p => p.H));
 
         Assert.Equal(new[] { 1, 2, 3 }, map.EdgeVector.Select(v => v.RCID));
-        Assert.Equal(new[] { new[] { 30.95, 121.05 }, new[] { 30.94, 121.1 }, new[] { 30.95, 121.15 } }, Points(map.EdgeVector[0]));
-        Assert.Equal(new[] { new[] { 31.05, 121.18 } }, Points(map.EdgeVector[1]));
-        Assert.Equal(new[] { new[] { 31.05, 121.02 } }, Points(map.EdgeVector[2]));
+        Assert.Equal(new[] { new[] { 30.95, 121.05 }, new[] { 30.94, 121.1 }, new[] { 30.95, 121.15 } }, Samples.Points(map.EdgeVector[0]));
+        Assert.Equal(new[] { new[] { 31.05, 121.18 } }, Samples.Points(map.EdgeVector[1]));
+        Assert.Equal(new[] { new[] { 31.05, 121.02 } }, Samples.Points(map.EdgeVector[2]));
 
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, map.features.Select(f => f.RCID));
         Assert.Equal(new[] { 75, 129, 43, 42, 400 }, map.features.Select(f => f.code));
@@ -42,22 +37,17 @@ public class LoadTests
 
 public class LoadRulesTests
 {
-    static Feature Rcid(ChartFileMap map, int rcid)
-    {
-        return map.features.Single(f => f.RCID == rcid);
-    }
-
     [Fact]
     public void FeaturesCarryTheirFoidNameAndAttributes()
     {
         ChartFileMap map = Samples.Map();
-        Feature lights = Rcid(map, 1);
+        Feature lights = Samples.Rcid(map, 1);
 
         Assert.Equal("1C-02-E9-03-00-00-01-00", lights.Name);
-        Assert.Equal("1C-02-ED-03-00-00-01-00", Rcid(map, 5).Name);
+        Assert.Equal("1C-02-ED-03-00-00-01-00", Samples.Rcid(map, 5).Name);
         Assert.Equal(new[] { "75=1", "116=North Light", "133=50000", "301=北灯" }, lights.Attr.Select(a => a.Code + "=" + a.Value));
         Assert.Equal("北灯", lights.Caption);
-        Assert.Null(Rcid(map, 2).Attr);
+        Assert.Null(Samples.Rcid(map, 2).Attr);
     }
 
     [Fact]
@@ -65,7 +55,7 @@ public class LoadRulesTests
     {
         ChartFileMap map = Samples.Map();
 
-        FeatureRelation[] relations = Rcid(map, 5).RelationArray;
+        FeatureRelation[] relations = Samples.Rcid(map, 5).RelationArray;
         Assert.Equal(new[] { 1, 3 }, relations.Select(r => r.LinkToFeature.RCID));
         Assert.All(relations, r => Assert.Equal(Relation.Master, r.relation));
 
@@ -74,11 +64,11 @@ public class LoadRulesTests
         Assert.Same(map.ConnectedVector[2], nodes[1].LinkToVector);
 
         // vectors: connected nodes 0-2, isolated nodes 3-4, edges 5-7.
-        Assert.Equal(new[] { 3 }, Rcid(map, 1).PointerArray.Select(p => p.LinkIndex));
-        Assert.Equal(new[] { 4 }, Rcid(map, 2).PointerArray.Select(p => p.LinkIndex));
-        Assert.Equal(new[] { 5, 6, 7 }, Rcid(map, 4).PointerArray.Select(p => p.LinkIndex));
-        Assert.All(Rcid(map, 4).PointerArray, p => Assert.Same(map.vectors[p.LinkIndex], p.LinkToVector));
-        Assert.Same(map.IsolatedVector[0], Rcid(map, 1).PointerArray[0].LinkToVector);
+        Assert.Equal(new[] { 3 }, Samples.Rcid(map, 1).PointerArray.Select(p => p.LinkIndex));
+        Assert.Equal(new[] { 4 }, Samples.Rcid(map, 2).PointerArray.Select(p => p.LinkIndex));
+        Assert.Equal(new[] { 5, 6, 7 }, Samples.Rcid(map, 4).PointerArray.Select(p => p.LinkIndex));
+        Assert.All(Samples.Rcid(map, 4).PointerArray, p => Assert.Same(map.vectors[p.LinkIndex], p.LinkToVector));
+        Assert.Same(map.IsolatedVector[0], Samples.Rcid(map, 1).PointerArray[0].LinkToVector);
     }
 
     [Fact]
@@ -86,11 +76,11 @@ public class LoadRulesTests
     {
         ChartFileMap map = Samples.Map();
 
-        Assert.Equal(50000, Rcid(map, 1).ShowScale);
-        Assert.Equal(int.MaxValue, Rcid(map, 3).ShowScale);
-        Assert.Equal(10, Rcid(map, 3).Depth);
-        Assert.Equal(0, Rcid(map, 4).Depth);
-        MapLib.Range range = Rcid(map, 4).DepthRange;
+        Assert.Equal(50000, Samples.Rcid(map, 1).ShowScale);
+        Assert.Equal(int.MaxValue, Samples.Rcid(map, 3).ShowScale);
+        Assert.Equal(10, Samples.Rcid(map, 3).Depth);
+        Assert.Equal(0, Samples.Rcid(map, 4).Depth);
+        MapLib.Range range = Samples.Rcid(map, 4).DepthRange;
         Assert.Equal(new[] { 5.0, 10.0 }, new[] { range.Min, range.Max });
     }
 

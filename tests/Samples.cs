@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Library;
 using S57FileDataBase;
 
@@ -25,5 +26,15 @@ static class Samples
             if (!reader.Update(Path(update))) throw new InvalidDataException(update);
         }
         return reader.GetFileData(new LookupTable());
+    }
+
+    public static Feature Rcid(ChartFileMap map, int rcid)
+    {
+        return map.features.Single(f => f.RCID == rcid);
+    }
+
+    public static double[][] Points(Vector v)
+    {
+        return v.SG2DData.Select(p => new[] { p.B, p.L }).ToArray();
     }
 }
