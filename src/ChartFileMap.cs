@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using Collector;
 using MapLib.ConstVal;
 using System.Runtime.CompilerServices;
@@ -773,12 +774,11 @@ namespace S57FileDataBase
                 elon = "0";
             }
 
-            // double.Parse uses the current culture. A locale with a comma decimal separator reads
-            // these values differently.
-            cat.SLAT = double.Parse(slat);
-            cat.WLON = double.Parse(wlon);
-            cat.NLAT = double.Parse(nlat);
-            cat.ELON = double.Parse(elon);
+            // The values are written with a '.' decimal point, whatever the current culture.
+            cat.SLAT = double.Parse(slat, CultureInfo.InvariantCulture);
+            cat.WLON = double.Parse(wlon, CultureInfo.InvariantCulture);
+            cat.NLAT = double.Parse(nlat, CultureInfo.InvariantCulture);
+            cat.ELON = double.Parse(elon, CultureInfo.InvariantCulture);
 
             CATDLst.Add(cat);
             // catalogues and CATDLst refer to the same list, so later CATD fields also appear
@@ -924,15 +924,13 @@ namespace S57FileDataBase
                     break;
             }
 
-            // Fallback: a connected vector found here is appended to FaceVector. The returned
-            // position points at that new last entry of vectors. Each call adds another entry to
-            // FaceVector and grows vectors.
+            // Fallback: a connected vector found here is returned at its own position, which is
+            // the same in ConnectedVector and in vectors.
             index = FindVectorIndex(PointerList, Name);
             if (index != -1)
             {
                 v = ConnectedVector[PointerList[index].Index];
-                FaceVector.Add(v);
-                return IsolatedVector.Count + EdgeVector.Count + FaceVector.Count - 1 + ConnectedVector.Count;
+                return PointerList[index].Index;
 
             }
 

@@ -32,7 +32,7 @@ namespace S57FileDataBase
             FileStream fs = null;
             byte[] stream = null;
 
-            fs = new FileStream(filepath, System.IO.FileMode.Open);
+            fs = new FileStream(filepath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             stream = new byte[fs.Length];
             fs.Read(stream, 0, (int)fs.Length);
             fs.Close();
@@ -49,7 +49,7 @@ namespace S57FileDataBase
             FileStream fs = null;
             byte[] stream = null;
 
-            fs = new FileStream(filepath, System.IO.FileMode.Open);
+            fs = new FileStream(filepath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             stream = new byte[fs.Length];
             fs.Read(stream, 0, (int)fs.Length);
             fs.Close();

@@ -36,7 +36,7 @@ namespace S57FileDataBase
         /// <returns></returns>
         public RecordField GetRecordField(int index)
         {
-            if (index > 0 && index < fields.Count)
+            if (index >= 0 && index < fields.Count)
             {
                 return fields[index];
             }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using S57FileDataBase;
 using Xunit;
@@ -24,7 +25,19 @@ public class InfoTests
     public void CatalogueGivesItsDirectoryRecords()
     {
         IS57Reader reader = new IS57Reader();
-        Assert.True(reader.Load(Samples.Path("CATALOG.031")));
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Assert.True(reader.Load(Samples.Path("CATALOG.031")));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         S57Reader.CATD[] catalogue = reader.GetCatalogueInfo();
 
         Assert.Equal(new[] { "CD|1|TEST0001.000|TEST0001.000|V01X01|BIN|30.95|121|31.2|121.5|1A2B3C4D|base cell",

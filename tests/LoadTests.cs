@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Collector;
 using S57FileDataBase;
@@ -69,6 +70,15 @@ public class LoadRulesTests
         Assert.Equal(new[] { 5, 6, 7 }, Samples.Rcid(map, 4).PointerArray.Select(p => p.LinkIndex));
         Assert.All(Samples.Rcid(map, 4).PointerArray, p => Assert.Same(map.vectors[p.LinkIndex], p.LinkToVector));
         Assert.Same(map.IsolatedVector[0], Samples.Rcid(map, 1).PointerArray[0].LinkToVector);
+
+        ChartFileMap linked = new ChartFileMap();
+        Vector node = new Vector { Name = 1 };
+        linked.ConnectedVector.Add(node);
+        FeaturePointer pointer = new FeaturePointer { Type = 120, Name = 1 };
+        linked.FeatureList.Add(new Feature { PointerArray = new[] { pointer } });
+        linked.FillPointerValue();
+        Assert.Same(node, linked.vectors[pointer.LinkIndex]);
+        Assert.Empty(linked.FaceVector);
     }
 
     [Fact]
@@ -101,6 +111,7 @@ public class LoadRulesTests
         Assert.Equal(new[] { "ID", "NAMA", "NAMB", "NAMC", "NAMD" }, fields.Select(f => f.Attr.Name));
         Assert.Equal(new[] { "C", "C", "FLOAT", "FLOAT", "b1" }, fields.Select(f => f.Attr.DataType));
         Assert.Equal(new[] { 2, 2, 4, 4, 2 }, fields.Select(f => f.Field.Length));
+        Assert.Same(fields[0], records.Single().GetRecordField(0));
 
         Assert.False(Create(table, "NAMA!NAMB\x1f(A(2),B(12))"));
         Assert.False(Create(table, "NAMA!NAMB\x1f(A(2),X(2))"));
@@ -119,6 +130,22 @@ public class LoadRulesTests
 
         Assert.Equal(new[] { "75:1", "116:NL" }, records.Select(r =>
             System.BitConverter.ToInt16(r.fields[1].Field, 0) + ":" + System.Text.Encoding.ASCII.GetString(r.fields[2].Field)));
+    }
+
+    [Fact]
+    public void LoadAndUpdateReadReadOnlyFiles()
+    {
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        foreach (string name in new[] { "TEST0001.000", "TEST0001.001" })
+        {
+            File.Copy(Samples.Path(name), System.IO.Path.Combine(dir, name));
+            File.SetAttributes(System.IO.Path.Combine(dir, name), FileAttributes.ReadOnly);
+        }
+
+        IS57Reader reader = new IS57Reader();
+        Assert.True(reader.Load(System.IO.Path.Combine(dir, "TEST0001.000")));
+        Assert.True(reader.Update(System.IO.Path.Combine(dir, "TEST0001.001")));
+        Directory.Delete(dir, true);
     }
 
     [Fact]
