@@ -926,16 +926,7 @@ namespace S57FileDataBase
 
             // Fallback: a connected vector found here is returned at its own position, which is
             // the same in ConnectedVector and in vectors.
-            index = FindVectorIndex(PointerList, Name);
-            if (index != -1)
-            {
-                v = ConnectedVector[PointerList[index].Index];
-                return PointerList[index].Index;
-
-            }
-
-
-            return -1;
+            return FindVectorIndex(Name, ref v);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
