@@ -5,7 +5,6 @@ using System.Text;
 using System.Globalization;
 using Collector;
 using MapLib.ConstVal;
-using System.Runtime.CompilerServices;
 
 namespace S57FileDataBase
 {
@@ -54,7 +53,6 @@ namespace S57FileDataBase
 
             // Builds a new list on every call, in the order connected, isolated, edge, face. The
             // offsets returned by FindFeatureIndex depend on this order.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 List<Vector> r = new List<Vector>();
@@ -70,7 +68,6 @@ namespace S57FileDataBase
         public List<Feature> features 
         {
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return FeatureList;
@@ -87,7 +84,6 @@ namespace S57FileDataBase
         public AreaRect AreaRectanle
         {
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 AreaRect r = new AreaRect();
@@ -177,7 +173,6 @@ namespace S57FileDataBase
                 return r;
             }
         }//海图外接矩形，以经纬度
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ChartFileMap()
         {
             vector = new Vector();
@@ -200,7 +195,6 @@ namespace S57FileDataBase
             dssi = new DSSI();
             dspm = new DSPM();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void FillDataValue(string name, RecordCollect recordCollect)
         {
 
@@ -273,7 +267,6 @@ namespace S57FileDataBase
         /// Reads the parameter record. COMF and SOMF set here divide every later SG2D and SG3D
         /// coordinate, so this field must be read before any geometry.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadDSPM(RecordCollect recordCollect)
         {
 
@@ -297,7 +290,6 @@ namespace S57FileDataBase
             dspm.COMT = Encoding.ASCII.GetString(pt, 0, pt.Length);
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadDSID(RecordCollect recordCollect)
         {
 
@@ -329,7 +321,6 @@ namespace S57FileDataBase
             dsid.COMT = Encoding.ASCII.GetString(pt, 0, pt.Length);
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadDSSI(RecordCollect recordCollect)
         {
 
@@ -347,7 +338,6 @@ namespace S57FileDataBase
             dssi.NOED = BitConverter.ToInt32(record.fields[10].Field, 0);
             dssi.NOFA = BitConverter.ToInt32(record.fields[11].Field, 0);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void VRID(RecordCollect recordCollect)
         {
 
@@ -384,7 +374,6 @@ namespace S57FileDataBase
                     break;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ATTV(RecordCollect recordCollect)
         {
 
@@ -409,7 +398,6 @@ namespace S57FileDataBase
                 vector.Atrr = vectorAttrCollect.ToArray();
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void VRPT(RecordCollect recordCollect)
         {
 
@@ -438,7 +426,6 @@ namespace S57FileDataBase
                 vector.PointerArray = vectorPointers.ToArray();
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SG2D(RecordCollect recordCollect)
         {
 
@@ -467,7 +454,6 @@ namespace S57FileDataBase
                 vector.SG2DData = vector2DPoints.ToArray();
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SG3D(RecordCollect recordCollect)
         {
 
@@ -499,7 +485,6 @@ namespace S57FileDataBase
                 vector.SG3DData = vector3DPoints.ToArray();
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void FRID(RecordCollect recordCollect)
         {
 
@@ -544,7 +529,6 @@ namespace S57FileDataBase
             FeatureList.Add(feature);
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ATTF(RecordCollect recordCollect)
         {
 
@@ -603,7 +587,6 @@ namespace S57FileDataBase
 
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void NATF(RecordCollect recordCollect)
         {
 
@@ -647,7 +630,6 @@ namespace S57FileDataBase
             }
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void FFPC(RecordCollect recordCollect)
         {
 
@@ -675,7 +657,6 @@ namespace S57FileDataBase
             }
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void FFPT(RecordCollect recordCollect)
         {
 
@@ -711,7 +692,6 @@ namespace S57FileDataBase
             if (feature.ID == vid)
                 feature.RelationArray = rel.ToArray();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void FSPT(RecordCollect recordCollect)
         {
 
@@ -735,7 +715,6 @@ namespace S57FileDataBase
             if (feature.ID == vid)
                 feature.PointerArray = ptr.ToArray();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CATD(RecordCollect recordCollect)
         {
 
@@ -786,7 +765,6 @@ namespace S57FileDataBase
             catalogues = CATDLst;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private String ascii(byte[] a)
         {
             return Encoding.ASCII.GetString(a, 0, a.Length);
@@ -797,7 +775,6 @@ namespace S57FileDataBase
         /// Must run after every field has been read, because the tables are built from the lists as
         /// they stand at this point. Lookups assume each table is sorted by Name.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void FillPointerValue()
         {
 
@@ -872,7 +849,6 @@ namespace S57FileDataBase
         }
         #endregion
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private int FindVectorIndex(int Name, ref Vector v)
         {
             int l = FindVectorIndex(PointerList, Name);
@@ -885,7 +861,6 @@ namespace S57FileDataBase
             return -1;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private int FindFeatureIndex(byte Type, int Name, ref Vector v)
         {
             int index;
@@ -929,7 +904,6 @@ namespace S57FileDataBase
             return FindVectorIndex(Name, ref v);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WriteRelationList(List<Vector> ref_, ref List<VectorToIndex> write)
         {
             for (int i = 0; i < ref_.Count; i++)
@@ -942,7 +916,6 @@ namespace S57FileDataBase
             write.Sort(new Comparison<VectorToIndex>(ComparisonName2));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         int ComparisonName2(VectorToIndex a, VectorToIndex b)
         {
             return a.vector.Name - b.vector.Name;
@@ -954,7 +927,6 @@ namespace S57FileDataBase
         /// 5 at positions 0 to 4, searching for 3, first checks position 2. A negative Name sets
         /// begin to Count and scans the whole table.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         int FindVectorIndex(List<VectorToIndex> find, int Name)
         {
             // Returns a position in the sorted table, not in the source list. Callers read .Index
@@ -979,7 +951,6 @@ namespace S57FileDataBase
         /// <summary>
         /// Returns the first feature whose Name equals name, or null when none does.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         Feature FindFeature(string name)
         {
             return FeatureList.Find(delegate (Feature f)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Runtime.CompilerServices;
 using Collector;
 using MapLib;
 using System.IO;
@@ -13,7 +12,6 @@ namespace S57FileDataBase
 
 	public class ChartMapConvert
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool ConvertToWGS84(ref ChartFileMap map, double a, double f1, QUADATIASevenPar par)
 		{
             Vector2DPoint wgs84_point;
@@ -53,7 +51,6 @@ namespace S57FileDataBase
 		/// This overload only packs the seven loose parameters into a QUADATIASevenPar and delegates
 		/// to the overload above.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool ConvertToWGS84(ref ChartFileMap map, double a, double f1, double dx, double dy, double dz, double wx, double wy, double wz, double k)
 		{
 			QUADATIASevenPar par = default(QUADATIASevenPar);
@@ -70,7 +67,6 @@ namespace S57FileDataBase
         /// <summary>
         /// Creates the file, and its folder where it is missing, and writes the SENC bytes into it.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ConvertToSENC(ChartFileMap src_map, string dst_filepath,string hw_id)
         {
             try
@@ -94,13 +90,11 @@ namespace S57FileDataBase
         /// <summary>
         /// Writes the same SENC bytes into the stream, with an empty hardware id.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ConverToSENC(ChartFileMap src_map, Stream dst_stream)
         {
             return WriteSENC(src_map, dst_stream, "");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteSENC(ChartFileMap src_map, Stream sencFS, string hw_id)
         {
             bool result;
@@ -461,7 +455,6 @@ namespace S57FileDataBase
         /// in the system default encoding. A null or empty string becomes a single zero byte. The
         /// result is therefore always between 1 and 256 bytes long.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
 		private static byte[] StrSizeLim16(string text)
 		{
 			if (string.IsNullOrEmpty(text))
@@ -490,7 +483,6 @@ namespace S57FileDataBase
 		/// are given in degrees and replaced in place. The height is taken as zero and the height
 		/// produced by the conversion is discarded.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool ConvertPointToWGS84(double semiMajorAxis, double inverseFlattening, QUADATIASevenPar par, ref double lat, ref double lon)
 		{
 			double x = 0;
