@@ -112,7 +112,7 @@ namespace S57FileDataBase
             }
             else if (name == FFPT.TypeName)
             {
-                NameFill(recordCollect);
+                FFPT_Fill(recordCollect);
             }
             else if (name == FSPC.TypeName)
             {
@@ -120,7 +120,7 @@ namespace S57FileDataBase
             }
             else if (name == FSPT.TypeName)
             {
-                FFPT_Fill(recordCollect);
+                FSPT_Fill(recordCollect);
             }
         }
 
@@ -272,7 +272,7 @@ namespace S57FileDataBase
                 VectorPointer VRPT = new VectorPointer();
                 ID = BitConverter.ToInt16(r.fields[0].Field, 0);
                 // The name is read from offset 1 of field 1, so that field must hold at least 5
-                // bytes. Byte 0 is skipped here, while FFPT keeps it as Type.
+                // bytes. Byte 0 is skipped here, while FSPT keeps it as Type.
                 VRPT.Name = BitConverter.ToInt32(r.fields[1].Field, 1);
                 VRPT.Ornt = r.fields[2].Field[0];
                 VRPT.Usag = r.fields[3].Field[0];
@@ -309,11 +309,11 @@ namespace S57FileDataBase
             int ID = 0;
             foreach (Record r in a)
             {
-                Vector2DPoint POINT3D = new Vector2DPoint();
+                Vector2DPoint POINT2D = new Vector2DPoint();
                 ID = BitConverter.ToInt16(r.fields[0].Field, 0);
-                POINT3D.B = (double)BitConverter.ToInt32(r.fields[1].Field, 0) / (double)dspm.COMF;
-                POINT3D.L = (double)BitConverter.ToInt32(r.fields[2].Field, 0) / (double)dspm.COMF;
-                P2s.Add(POINT3D);
+                POINT2D.B = (double)BitConverter.ToInt32(r.fields[1].Field, 0) / (double)dspm.COMF;
+                POINT2D.L = (double)BitConverter.ToInt32(r.fields[2].Field, 0) / (double)dspm.COMF;
+                P2s.Add(POINT2D);
             }
             if (vec.ID == ID)
             {
@@ -352,10 +352,10 @@ namespace S57FileDataBase
             fea.FRIDRecord = r;
             fea.ID = BitConverter.ToInt16(r.fields[0].Field, 0);
             fea.RCID = BitConverter.ToInt32(r.fields[2].Field, 0);
-            byte codeFeature = r.fields[3].Field[0];
+            byte prim = r.fields[3].Field[0];
             // PRIM values 1, 2 and 3 are mapped here. Every other value, including 255, becomes
             // Aggregation.
-            switch (codeFeature)
+            switch (prim)
             {
                 case 1:
                     fea.Type = FeatureType.Point;
@@ -495,7 +495,7 @@ namespace S57FileDataBase
         /// Name and Comment keep their hex form, for example "4E-01". Relation types 1 to 3 are
         /// mapped, and every other value becomes None.
         /// </summary>
-        private void NameFill(List<Record> a)
+        private void FFPT_Fill(List<Record> a)
         {
             List<FeatureRelation> rels = new List<FeatureRelation>();
             int id = 0;
@@ -504,9 +504,9 @@ namespace S57FileDataBase
                 FeatureRelation rel = new FeatureRelation();
                 id = BitConverter.ToInt16(r.fields[0].Field, 0);
                 rel.Name = BitConverter.ToString(r.fields[1].Field);
-                byte type= r.fields[2].Field[0];
+                byte rind= r.fields[2].Field[0];
                 rel.Comment =BitConverter.ToString(r.fields[3].Field);
-                switch (type)
+                switch (rind)
                 {
                     case 1:
                         rel.relation = Relation.Forward;
@@ -530,26 +530,26 @@ namespace S57FileDataBase
             }
         }
         
-        private void FFPT_Fill(List<Record> a)
+        private void FSPT_Fill(List<Record> a)
         {
-            List<FeaturePointer> FFPTs = new List<FeaturePointer>();
+            List<FeaturePointer> FSPTs = new List<FeaturePointer>();
             int ID = 0;
             foreach (Record r in a)
             {
-                FeaturePointer FFPT = new FeaturePointer();
+                FeaturePointer FSPT = new FeaturePointer();
                 ID = BitConverter.ToInt16(r.fields[0].Field, 0);
                 // Byte 0 of field 1 is the record type, and the next 4 bytes are the name, so the
                 // field must hold at least 5 bytes.
-                FFPT.Type = r.fields[1].Field[0];
-                FFPT.Name = BitConverter.ToInt32(r.fields[1].Field, 1);
-                FFPT.Ornt = r.fields[2].Field[0];
-                FFPT.Usag = r.fields[3].Field[0];
-                FFPT.Mask = r.fields[4].Field[0];
-                FFPTs.Add(FFPT);
+                FSPT.Type = r.fields[1].Field[0];
+                FSPT.Name = BitConverter.ToInt32(r.fields[1].Field, 1);
+                FSPT.Ornt = r.fields[2].Field[0];
+                FSPT.Usag = r.fields[3].Field[0];
+                FSPT.Mask = r.fields[4].Field[0];
+                FSPTs.Add(FSPT);
             }
             if (fea.ID == ID)
             {
-                fea.PointerArray = FFPTs.ToArray();
+                fea.PointerArray = FSPTs.ToArray();
             }
         }
     }
