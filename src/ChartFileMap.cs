@@ -40,8 +40,8 @@ namespace S57FileDataBase
         /// Sorted lookup tables built in FillPointerValue and cleared at its end. They are empty at
         /// any other time.
         /// </summary>
-        VectorToIndexs PointerList;
-        VectorToIndexs RelationList;
+        VectorToIndexs ConnectedVectorRelation;
+        VectorToIndexs IsolatedVectorRelation;
         VectorToIndexs EdgeVectorRelation;
         VectorToIndexs FaceVectorRelation;
         public List<Vector> ConnectedVector;
@@ -178,8 +178,8 @@ namespace S57FileDataBase
             vector = new Vector();
             feature = new Feature();
 
-            PointerList = new VectorToIndexs();
-            RelationList = new VectorToIndexs();
+            ConnectedVectorRelation = new VectorToIndexs();
+            IsolatedVectorRelation = new VectorToIndexs();
             EdgeVectorRelation = new VectorToIndexs();
             FaceVectorRelation = new VectorToIndexs();
             ConnectedVector = new List<Vector>();
@@ -245,7 +245,7 @@ namespace S57FileDataBase
             }
             else if (name == ISO8211.FOID)
             {
-                FFPC(recordCollect);
+                FOID(recordCollect);
             }
             else if (name == ISO8211.FFPT)
             {
@@ -499,11 +499,11 @@ namespace S57FileDataBase
             feature.ID = BitConverter.ToInt16(frid.fields[0].Field, 0);
 
             feature.RCID = BitConverter.ToInt32(frid.fields[2].Field, 0);
-            byte OBJL = frid.fields[3].Field[0];
+            byte prim = frid.fields[3].Field[0];
 
             // Values 1 to 3 map to point, line and area. Any other value, including 255, is
             // treated as an aggregation.
-            switch (OBJL)
+            switch (prim)
             {
                 case 1:
                     feature.Type = FeatureType.Point;
@@ -630,7 +630,7 @@ namespace S57FileDataBase
             }
 
         }
-        private void FFPC(RecordCollect recordCollect)
+        private void FOID(RecordCollect recordCollect)
         {
 
 
@@ -668,12 +668,12 @@ namespace S57FileDataBase
 
                 FeatureRelation re = new FeatureRelation();
                 vid = BitConverter.ToInt16(record.fields[0].Field, 0);
-                // Uses the same hex formatting as FFPC, so FindFeature can match a relation by
+                // Uses the same hex formatting as FOID, so FindFeature can match a relation by
                 // string equality with a feature's Name.
                 re.Name = BitConverter.ToString(record.fields[1].Field);
-                byte ornt = record.fields[2].Field[0];
+                byte rind = record.fields[2].Field[0];
                 re.Comment = BitConverter.ToString(record.fields[3].Field);
-                switch (ornt)
+                switch (rind)
                 {
                     case 1:
                         re.relation = Relation.Forward; break;
@@ -681,7 +681,7 @@ namespace S57FileDataBase
                         re.relation = Relation.Master; break;
                     case 3:
                         re.relation = Relation.Reverse; break;
-                    // Orientation values other than 1 to 3 are kept as relations marked None.
+                    // RIND values other than 1 to 3 are kept as relations marked None.
                     default:
                         re.relation = Relation.None;
                         break;
@@ -778,8 +778,8 @@ namespace S57FileDataBase
         public void FillPointerValue()
         {
 
-            WriteRelationList(ConnectedVector, ref PointerList);
-            WriteRelationList(IsolatedVector, ref RelationList);
+            WriteRelationList(ConnectedVector, ref ConnectedVectorRelation);
+            WriteRelationList(IsolatedVector, ref IsolatedVectorRelation);
             WriteRelationList(EdgeVector, ref EdgeVectorRelation);
             WriteRelationList(FaceVector, ref FaceVectorRelation);
 
@@ -841,8 +841,8 @@ namespace S57FileDataBase
 
             // The tables only index the lists as they stood during linking. They are cleared so
             // that a later call rebuilds them without duplicate entries.
-            PointerList.Clear();
-            RelationList.Clear();
+            ConnectedVectorRelation.Clear();
+            IsolatedVectorRelation.Clear();
             EdgeVectorRelation.Clear();
             FaceVectorRelation.Clear();
 
@@ -851,11 +851,11 @@ namespace S57FileDataBase
 
         private int FindVectorIndex(int Name, ref Vector v)
         {
-            int l = FindVectorIndex(PointerList, Name);
+            int l = FindVectorIndex(ConnectedVectorRelation, Name);
             if (l != -1)
             {
-                v = ConnectedVector[PointerList[l].Index];
-                return PointerList[l].Index;
+                v = ConnectedVector[ConnectedVectorRelation[l].Index];
+                return ConnectedVectorRelation[l].Index;
             }
 
             return -1;
@@ -870,11 +870,11 @@ namespace S57FileDataBase
             {
                 case 110:
 
-                    index = FindVectorIndex(RelationList, Name);
+                    index = FindVectorIndex(IsolatedVectorRelation, Name);
                     if (index != -1)
                     {
-                        v = IsolatedVector[RelationList[index].Index];
-                        return RelationList[index].Index + ConnectedVector.Count;
+                        v = IsolatedVector[IsolatedVectorRelation[index].Index];
+                        return IsolatedVectorRelation[index].Index + ConnectedVector.Count;
                     }
                     break;
                 case 130:
@@ -913,10 +913,10 @@ namespace S57FileDataBase
                 vf.Index = i;
                 write.Add(vf);
             }
-            write.Sort(new Comparison<VectorToIndex>(ComparisonName2));
+            write.Sort(new Comparison<VectorToIndex>(ComparisonName));
         }
 
-        int ComparisonName2(VectorToIndex a, VectorToIndex b)
+        int ComparisonName(VectorToIndex a, VectorToIndex b)
         {
             return a.vector.Name - b.vector.Name;
         }
