@@ -117,29 +117,29 @@ namespace S57FileDataBase
                 //S57真实数据
                 while (lStream.Position < lStream.Length)
                 {
-                    byte[] FilenameLong = br.ReadBytes(5);
-                    int FileSize = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FilenameLong, 0, FilenameLong.Length));
-                    byte[] FileData = new byte[FileSize];
-                    br.Read(FileData, 5, FileSize - 5);
+                    byte[] DRLong = br.ReadBytes(5);
+                    int DRSize = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRLong, 0, DRLong.Length));
+                    byte[] DRData = new byte[DRSize];
+                    br.Read(DRData, 5, DRSize - 5);
 
                     // Header bytes 20 and 21 give the width in digits of the size and position
                     // entries in the directory. Each directory entry is 4 tag characters followed
                     // by these two numbers.
-                    int FFSC = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, 20, 1));
-                    int FFMBC = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, 21, 1));
+                    int FFSC = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, 20, 1));
+                    int FFMBC = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, 21, 1));
                     // Bytes 12 to 16 give the base address of the field area. The directory runs
                     // from byte 24 up to that address, including its closing terminator.
-                    int RecordLength = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, 12, 5));
+                    int BaseAddress = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, 12, 5));
 
                     // Subtracting 25 takes away the 24 byte leader and the directory's terminator.
                     // Dividing by the entry size then counts the entries. With FFSC 3 and FFMBC 4
                     // and a base address of 80, there are 55 bytes in 11 byte entries, so the loop
                     // visits entries 1 to 4.
-                    int DirectoryLength = RecordLength - 25;
+                    int DirectoryLength = BaseAddress - 25;
 
                     int DirectoryStart = 24;
 
-                    int DatastartPosition = RecordLength;
+                    int DatastartPosition = BaseAddress;
 
                     // The loop starts at 1, so the directory's first entry is never turned into a
                     // record.
@@ -150,18 +150,18 @@ namespace S57FileDataBase
 
                         // Every field of a record gets the same ID, read as a little endian short
                         // from the first two bytes of the field area.
-                        TempField.ID = BitConverter.ToInt16(FileData, DatastartPosition);
+                        TempField.ID = BitConverter.ToInt16(DRData, DatastartPosition);
 
-                        TempField.Name = System.Text.Encoding.ASCII.GetString(FileData, DirectoryStart + (4 + FFSC + FFMBC) * i, 4);
+                        TempField.Name = System.Text.Encoding.ASCII.GetString(DRData, DirectoryStart + (4 + FFSC + FFMBC) * i, 4);
                         // Size and Pos are ASCII decimals of FFSC and FFMBC digits. Pos is
                         // relative to the field area, which is why DatastartPosition is added
                         // below.
-                        int Size = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, DirectoryStart + (4 + FFSC + FFMBC) * i + 4, FFSC));
-                        int Pos = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, DirectoryStart + (4 + FFSC + FFMBC) * i + 4 + FFSC, FFMBC));
+                        int Size = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, DirectoryStart + (4 + FFSC + FFMBC) * i + 4, FFSC));
+                        int Pos = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, DirectoryStart + (4 + FFSC + FFMBC) * i + 4 + FFSC, FFMBC));
 
                         TempField.Context = new byte[Size];
 
-                        Array.Copy(FileData, DatastartPosition + Pos, TempField.Context, 0, Size);
+                        Array.Copy(DRData, DatastartPosition + Pos, TempField.Context, 0, Size);
 
                         byte[] ID = BitConverter.GetBytes((short)TempField.ID);
 
@@ -280,35 +280,35 @@ namespace S57FileDataBase
                 //S57真实数据
                 while (lStream.Position < lStream.Length)
                 {
-                    byte[] FilenameLong = br.ReadBytes(5);
-                    int FileSize = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FilenameLong, 0, FilenameLong.Length));
-                    byte[] FileData = new byte[FileSize];
-                    br.Read(FileData, 5, FileSize - 5);
+                    byte[] DRLong = br.ReadBytes(5);
+                    int DRSize = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRLong, 0, DRLong.Length));
+                    byte[] DRData = new byte[DRSize];
+                    br.Read(DRData, 5, DRSize - 5);
 
-                    int FFSC = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, 20, 1));
-                    int FFMBC = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, 21, 1));
-                    int RecordLength = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, 12, 5));
+                    int FFSC = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, 20, 1));
+                    int FFMBC = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, 21, 1));
+                    int BaseAddress = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, 12, 5));
 
-                    int DirectoryLength = RecordLength - 25;
+                    int DirectoryLength = BaseAddress - 25;
 
                     int DirectoryStart = 24;
 
-                    int DatastartPosition = RecordLength;
+                    int DatastartPosition = BaseAddress;
 
                     for (int i = 1; i < DirectoryLength / (4 + FFSC + FFMBC); i++)
                     {
 
                         DR_Filed TempField;
 
-                        TempField.ID = BitConverter.ToInt16(FileData, DatastartPosition);
+                        TempField.ID = BitConverter.ToInt16(DRData, DatastartPosition);
 
-                        TempField.Name = System.Text.Encoding.ASCII.GetString(FileData, DirectoryStart + (4 + FFSC + FFMBC) * i, 4);
-                        int Size = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, DirectoryStart + (4 + FFSC + FFMBC) * i + 4, FFSC));
-                        int Pos = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(FileData, DirectoryStart + (4 + FFSC + FFMBC) * i + 4 + FFSC, FFMBC));
+                        TempField.Name = System.Text.Encoding.ASCII.GetString(DRData, DirectoryStart + (4 + FFSC + FFMBC) * i, 4);
+                        int Size = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, DirectoryStart + (4 + FFSC + FFMBC) * i + 4, FFSC));
+                        int Pos = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(DRData, DirectoryStart + (4 + FFSC + FFMBC) * i + 4 + FFSC, FFMBC));
 
                         TempField.Context = new byte[Size];
 
-                        Array.Copy(FileData, DatastartPosition + Pos, TempField.Context, 0, Size);
+                        Array.Copy(DRData, DatastartPosition + Pos, TempField.Context, 0, Size);
 
                         byte[] ID = BitConverter.GetBytes((short)TempField.ID);
 
