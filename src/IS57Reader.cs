@@ -165,7 +165,7 @@ namespace S57FileDataBase
 
                         byte[] ID = BitConverter.GetBytes((short)TempField.ID);
 
-                        Table temp_Tab = (Table)dataBase.GetTable(TempField.Name);
+                        Table temp_Tab = dataBase.GetTable(TempField.Name);
 
                         byte[] data;
 
@@ -312,7 +312,7 @@ namespace S57FileDataBase
 
                         byte[] ID = BitConverter.GetBytes((short)TempField.ID);
 
-                        Table temp_Tab = (Table)dataBase.GetTable(TempField.Name);
+                        Table temp_Tab = dataBase.GetTable(TempField.Name);
 
                         byte[] data;
 
@@ -629,11 +629,9 @@ namespace S57FileDataBase
                         for (int i = 0; i < attr.Length; i++)
                         {
                             Collector.FeatureAttribute featureAttribute = attr[i];
-                            // The cast to object in the null test below keeps any == operator that
-                            // FeatureAttribute may define from being used.
                             Collector.FeatureAttribute existAttribute = FindFeatureAttribute(feature.Attr, featureAttribute);
 
-                            if ((object)existAttribute != null)
+                            if (existAttribute != null)
                             {
                                 // An empty value deletes the matching attribute, and any other
                                 // value overwrites it. New codes are appended only when their
@@ -1153,7 +1151,7 @@ namespace S57FileDataBase
                             // not found count as 0, so a feature found in neither table ends at 0.
                             item.priority = 0;
 
-                            if ((object)ltr1 != null)
+                            if (ltr1 != null)
                             {
                                 item.displayMode1 = ltr1.displayMode;
                                 item.priority = ltr1.priority;
@@ -1163,7 +1161,7 @@ namespace S57FileDataBase
                                 item.displayMode1 = 0;
                             }
 
-                            if ((object)ltr2 != null)
+                            if (ltr2 != null)
                             {
                                 item.displayMode2 = ltr2.displayMode;
                                 if (ltr2.priority > item.priority)
@@ -1185,7 +1183,7 @@ namespace S57FileDataBase
 
                             ltr1 = (FeatureItem)LUT.GetLookupTableItem(item.lookupTableIndex1);
 
-                            if ((object)ltr1 != null)
+                            if (ltr1 != null)
                             {
                                 item.displayMode1 = ltr1.displayMode;
                                 item.displayMode2 = ltr1.displayMode;
@@ -1209,7 +1207,7 @@ namespace S57FileDataBase
 
                             item.priority = 0;
 
-                            if ((object)ltr1 != null)
+                            if (ltr1 != null)
                             {
                                 item.displayMode1 = ltr1.displayMode;
                                 item.priority = ltr1.priority;
@@ -1219,7 +1217,7 @@ namespace S57FileDataBase
                                 item.displayMode1 = 0;
                             }
 
-                            if ((object)ltr2 != null)
+                            if (ltr2 != null)
                             {
                                 item.displayMode2 = ltr2.displayMode;
                                 if (ltr2.priority > item.priority)
