@@ -5,7 +5,6 @@ using System.Text;
 using Collector;
 using MapLib;
 using System.IO;
-using System.Text.RegularExpressions;
 using QUADATIA.CoordLib;
 namespace S57FileDataBase
 {
@@ -105,7 +104,6 @@ namespace S57FileDataBase
                 List<byte> vector_data = new List<byte>();
                 List<byte> feature_data = new List<byte>();
                 DateTime manualDate = new DateTime(2012, 1, 1);
-                Regex regex02 = new Regex("(\\d{4})(\\d{2})(\\d{2})");
 
                 vector_record.AddRange(BitConverter.GetBytes(src_map.vectors.Count));
                 int vector_offset = 0;
@@ -170,10 +168,10 @@ namespace S57FileDataBase
                             Vector3DPoint p = vector.SG3DData[i];
                             vector_data.AddRange(BitConverter.GetBytes(p.B));
                             vector_data.AddRange(BitConverter.GetBytes(p.L));
-                            vector_data.AddRange(BitConverter.GetBytes((float)p.H));
+                            vector_data.AddRange(BitConverter.GetBytes(p.H));
                             // The mileage is looked up from the point's current L and B, so it
                             // reflects any conversion already applied to the map.
-                            p.Station = (StationInfo)TransferTools.GetMileage(p.L, p.B);
+                            p.Station = TransferTools.GetMileage(p.L, p.B);
                             vector_data.Add((byte)p.Station.region);
                             vector_data.AddRange(BitConverter.GetBytes((float)p.Station.StationMileage));
 
@@ -195,7 +193,7 @@ namespace S57FileDataBase
 
                         foreach (VectorAttribute attr in vector.Atrr)
                         {
-                            vector_data.AddRange(BitConverter.GetBytes((int)attr.AtrributeCode));
+                            vector_data.AddRange(BitConverter.GetBytes(attr.AtrributeCode));
                             byte[] attr_szChars = StringStream.GetBytes(attr.AtrributeValue);
                             vector_data.Add((byte)attr_szChars.Length);
                             vector_data.AddRange(attr_szChars);
@@ -208,7 +206,7 @@ namespace S57FileDataBase
                     // bytes.
                     vector_data.AddRange(BitConverter.GetBytes((short)8));
                     vector_data.Add(vector.RCNM);
-                    vector_data.AddRange(BitConverter.GetBytes((int)vector.RCID));
+                    vector_data.AddRange(BitConverter.GetBytes(vector.RCID));
                     vector_data.AddRange(BitConverter.GetBytes((short)vector.RVER));
                     vector_data.Add(vector.RUIN);
                     vector_offset += 2 + 1 + 4 + 2 + 1;
@@ -229,7 +227,7 @@ namespace S57FileDataBase
                     feature_record.AddRange(BitConverter.GetBytes(feature_rect.ToNorth));
                     feature_record.AddRange(BitConverter.GetBytes(feature_rect.ToEast));
 
-                    Vector2DPoint center_point = (Vector2DPoint)iFeature.CenterPoint;
+                    Vector2DPoint center_point = iFeature.CenterPoint;
                     feature_data.AddRange(BitConverter.GetBytes(center_point.B));
                     feature_data.AddRange(BitConverter.GetBytes(center_point.L));
                     feature_offset += 8 + 8;
@@ -345,8 +343,7 @@ namespace S57FileDataBase
                 dsidBytes.AddRange(BitConverter.GetBytes(rect.ToWest));
                 dsidBytes.AddRange(BitConverter.GetBytes(rect.ToNorth));
                 dsidBytes.AddRange(BitConverter.GetBytes(rect.ToEast));
-                int year = manualDate.Year;
-                string m = year.ToString("0000") + manualDate.Month.ToString("00") + manualDate.Day.ToString("00");
+                string m = manualDate.Year.ToString("0000") + manualDate.Month.ToString("00") + manualDate.Day.ToString("00");
                 dsidBytes.AddRange(StrSizeLim16(m));
                 List<byte> dsidFieldBytes = new List<byte>();
                 dsidFieldBytes.Add(src_map.dsid.RCNM);//1
@@ -363,7 +360,7 @@ namespace S57FileDataBase
                 dsidFieldBytes.AddRange(StrSizeLim16(src_map.dsid.PSDN));
                 dsidFieldBytes.AddRange(StrSizeLim16(src_map.dsid.PRED));
                 dsidFieldBytes.Add(src_map.dsid.PROF);
-                dsidFieldBytes.AddRange(BitConverter.GetBytes((short)src_map.dsid.AGEN));
+                dsidFieldBytes.AddRange(BitConverter.GetBytes(src_map.dsid.AGEN));
                 dsidFieldBytes.AddRange(StrSizeLim16(src_map.dsid.COMT));
                 // The DSID and DSPM fields are variable-length, so each is preceded by a short
                 // holding its actual byte count.
@@ -489,8 +486,8 @@ namespace S57FileDataBase
 			double y = 0;
 			double z = 0;
 			double h = 0;
-            lat = lat * 3.141592653589793 / 180;
-            lon = lon * 3.141592653589793 / 180;
+            lat = lat * Math.PI / 180;
+            lon = lon * Math.PI / 180;
 			// The geodetic position is turned into geocentric X, Y and Z on the source ellipsoid
 			// so that the seven-parameter Bursa shift can be applied in Cartesian space.
 			Coord.BtoX(semiMajorAxis, inverseFlattening, lat, lon, 0, ref x, ref y, ref z);
@@ -498,8 +495,8 @@ namespace S57FileDataBase
             // The result is converted back to latitude and longitude using the WGS84 semi-major
             // axis and inverse flattening.
             Coord.XtoB(6378137.0, 298.257223563, x, y, z, ref lat, ref lon, ref h);
-            lat = lat * 180 / 3.141592653589793;
-            lon = lon * 180 / 3.141592653589793;
+            lat = lat * 180 / Math.PI;
+            lon = lon * 180 / Math.PI;
 			return true;
 		}
     }
