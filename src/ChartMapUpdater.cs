@@ -184,7 +184,7 @@ namespace S57FileDataBase
             vec = new Vector();
             // ID is the record's field-0 key. ATTV, VRPT, SG2D and SG3D records compare their own
             // field-0 value against it before attaching data.
-            vec.ID = (short)BitConverter.ToInt16(r.fields[0].Field, 0);
+            vec.ID = BitConverter.ToInt16(r.fields[0].Field, 0);
             vec.Name = vec.RCID = BitConverter.ToInt32(r.fields[2].Field, 0);
             byte recordType = vec.RCNM = r.fields[1].Field[0];
             vec.RVER = BitConverter.ToInt16(r.fields[3].Field, 0);
@@ -192,10 +192,10 @@ namespace S57FileDataBase
             // Each vector is classified by RCNM. Any other RCNM leaves Type at its default value.
             switch (recordType)
             {
-                case (byte)'n':
+                case 110:
                     vec.Type = VectorType.Isolated;
                     break;
-                case (byte)'x':
+                case 120:
                     vec.Type = VectorType.Connected;
                     break;
                 case 130:
@@ -311,8 +311,8 @@ namespace S57FileDataBase
             {
                 Vector2DPoint POINT2D = new Vector2DPoint();
                 ID = BitConverter.ToInt16(r.fields[0].Field, 0);
-                POINT2D.B = (double)BitConverter.ToInt32(r.fields[1].Field, 0) / (double)dspm.COMF;
-                POINT2D.L = (double)BitConverter.ToInt32(r.fields[2].Field, 0) / (double)dspm.COMF;
+                POINT2D.B = (double)BitConverter.ToInt32(r.fields[1].Field, 0) / dspm.COMF;
+                POINT2D.L = (double)BitConverter.ToInt32(r.fields[2].Field, 0) / dspm.COMF;
                 P2s.Add(POINT2D);
             }
             if (vec.ID == ID)
@@ -328,11 +328,11 @@ namespace S57FileDataBase
             {
                 Vector3DPoint POINT3D = new Vector3DPoint();
                 ID = BitConverter.ToInt16(r.fields[0].Field, 0);
-                POINT3D.B = (double)BitConverter.ToInt32(r.fields[1].Field, 0) / (double)dspm.COMF;
-                POINT3D.L = (double)BitConverter.ToInt32(r.fields[2].Field, 0) / (double)dspm.COMF;
+                POINT3D.B = (double)BitConverter.ToInt32(r.fields[1].Field, 0) / dspm.COMF;
+                POINT3D.L = (double)BitConverter.ToInt32(r.fields[2].Field, 0) / dspm.COMF;
                 // Depth is divided by SOMF in float precision. For example, a stored 125 with SOMF
                 // 10 gives 12.5.
-                POINT3D.H= (float)BitConverter.ToInt32(r.fields[3].Field, 0) / (float)dspm.SOMF;
+                POINT3D.H= (float)BitConverter.ToInt32(r.fields[3].Field, 0) / dspm.SOMF;
                 P3s.Add(POINT3D);
             }
             if (vec.ID == ID)
