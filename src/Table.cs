@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using S57FileDataBase;
 
 namespace S57FileDataBase
 {
@@ -151,7 +150,7 @@ namespace S57FileDataBase
             {
                 // Once the first 0x1F is seen, every later byte goes to the format part, and
                 // further 0x1F bytes are dropped.
-                if (order[i] == (byte)(31))
+                if (order[i] == 31)
                 {
                     flag = false;
                 }
@@ -239,7 +238,7 @@ namespace S57FileDataBase
                     {
                         return false;
                     }
-                    fields[index].DataType = s_type.Clone().ToString();
+                    fields[index].DataType = s_type;
                     fields[index].DataLength = length;
                 }
                 start += distance;
@@ -326,7 +325,7 @@ namespace S57FileDataBase
                     {
                         for (index = initialPos; index < fields.Length; index++)
                         {
-                            if (fields[index] == ((byte)(31)))
+                            if (fields[index] == 31)
                             {
                                 break;
                             }

@@ -40,7 +40,7 @@ namespace S57FileDataBase
 						 foreach(FeatureAttribute a in Attr) {
 							 // The first attribute with code 133 wins. If it is missing or fails
 							 // to parse, int.MaxValue is returned.
-							 if(a.Code == 133) return Convert.ToInt32((string)a.Value);
+							 if(a.Code == 133) return Convert.ToInt32(a.Value);
 						 }
 					 }
 				 } catch {
@@ -59,7 +59,7 @@ namespace S57FileDataBase
 					if(Attr != null) {
 						foreach(FeatureAttribute a in Attr) {
 							// If there is no code 174 value, or it fails to parse, the depth is 0.
-							if(a.Code == 174) return Convert.ToDouble((string)a.Value);
+							if(a.Code == 174) return Convert.ToDouble(a.Value);
 						}
 					}
 				} catch {
@@ -81,8 +81,8 @@ namespace S57FileDataBase
 						foreach(FeatureAttribute a in Attr) {
 							// Empty values leave that bound unset. A parse failure ends the scan,
 							// keeping any bound already read.
-							if(a.Code == 87 && (string)a.Value != "") r.Min = Convert.ToDouble((string)a.Value);
-							if(a.Code == 88 && (string)a.Value != "") r.Max = Convert.ToDouble((string)a.Value);
+							if(a.Code == 87 && a.Value != "") r.Min = Convert.ToDouble(a.Value);
+							if(a.Code == 88 && a.Value != "") r.Max = Convert.ToDouble(a.Value);
 						}
 					}
 				} catch {
@@ -249,14 +249,14 @@ namespace S57FileDataBase
 					// Code 301 takes priority over code 116. If neither is present the caption is
 					// empty.
 					if(a.Code == 301) {
-						R = (string)a.Value;
+						R = a.Value;
 						return R;
 					}
 				}
 
 				foreach(FeatureAttribute a in Attr) {
 					if(a.Code == 116) {
-						R = (string)a.Value;
+						R = a.Value;
 						break;
 					}
 				}
