@@ -904,12 +904,12 @@ namespace S57FileDataBase
             return FindVectorIndex(Name, ref v);
         }
 
-        private void WriteRelationList(List<Vector> ref_, ref List<VectorToIndex> write)
+        private void WriteRelationList(List<Vector> vectorList, ref List<VectorToIndex> write)
         {
-            for (int i = 0; i < ref_.Count; i++)
+            for (int i = 0; i < vectorList.Count; i++)
             {
                 VectorToIndex vf = new VectorToIndex();
-                vf.vector = ref_[i];
+                vf.vector = vectorList[i];
                 vf.Index = i;
                 write.Add(vf);
             }

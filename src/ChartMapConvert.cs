@@ -424,10 +424,10 @@ namespace S57FileDataBase
                 // The total length goes into bytes 2 to 5, which were reserved earlier with a zero
                 // placeholder. It counts everything after the first 8 bytes. For example, a
                 // 1000-byte buffer stores 992. The CRC appended below is not counted.
-                byte[] result02 = BitConverter.GetBytes(dsidBytes.Count - 8);
+                byte[] lengthBytes = BitConverter.GetBytes(dsidBytes.Count - 8);
                 for (int i = 0; i < 4; i++)
                 {
-                    dsidBytes[2 + i] = result02[i];
+                    dsidBytes[2 + i] = lengthBytes[i];
                 }
 
                 byte[] dsidBytesArry = dsidBytes.ToArray();
@@ -469,10 +469,10 @@ namespace S57FileDataBase
 			{
 				Array.Resize(ref array, 255);
 			}
-			byte[] array2 = new byte[array.Length + 1];
-			array2[0] = (byte)array.Length;
-			Array.Copy(array, 0, array2, 1, array.Length);
-			return array2;
+			byte[] prefixed = new byte[array.Length + 1];
+			prefixed[0] = (byte)array.Length;
+			Array.Copy(array, 0, prefixed, 1, array.Length);
+			return prefixed;
 		}
 
 		/// <summary>
